@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class PropBreaker : MonoBehaviour
+{
+    /// <summary>
+    /// Break's argument is always 100 here, whatever touched the prop.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        // If this touches a "Destructable" prop, break it
+        if (other.CompareTag("Destructable"))
+        {
+            BreakController caller = other.GetComponent<BreakController>();
+
+            if (caller != null)
+            {
+                caller.Break(100f);
+            }
+        }
+    }
+}
