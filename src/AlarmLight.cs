@@ -53,9 +53,9 @@ public class AlarmLight : MonoBehaviour
         while (true)
         {
             yield return StartCoroutine(FadeInAndOut(flashingLight, true));
-            yield return 0.25f;
+            yield return new WaitForSeconds(0.25f);
             yield return StartCoroutine(FadeInAndOut(flashingLight, false));
-            yield return 0.25f;
+            yield return new WaitForSeconds(0.25f);
         }
     }
 }
