@@ -77,6 +77,7 @@ GameObject BuildPlayer()
     var pistol = gun.FirearmData.M1911;
     (pistol.m1911Damage, pistol.m1911Range, pistol.m1911HitForce, pistol.m1911FireRate) = (25f, 50f, 5f, 0.5f);
     pistol.m1911MuzzleFlash = Make("Muzzle Flash", "Untagged", camera.transform.position, camera.gameObject);
+    pistol.m1911MuzzleFlash.SetActive(false);
     pistol.m1911Fire = new GameObject("Pistol Shot");
     gun.FirearmData.emptyGun = new GameObject("Empty Click");
     gun.bloodImpactEffect = new GameObject("Blood Impact");

@@ -154,7 +154,8 @@ namespace UnityEngine
                 if ((layerMask & (1 << col.gameObject.layer)) == 0 || col.Distance(origin) <= 0f) continue;
                 // Each step goes as far as the distance to the shape, so it can't pass through it.
                 float limit = Mathf.Clamp(found ? hitInfo.distance : maxDistance, 0f, 1e5f);
-                for (float t = 0f, i = 0; i < 200 && t <= limit; i++)
+                float t = 0f;
+                for (int i = 0; i < 200 && t <= limit; i++)
                 {
                     Vector3 p = origin + dir * t;
                     float d = col.Distance(p);

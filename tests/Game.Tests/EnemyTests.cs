@@ -4,14 +4,20 @@ using Stage = EnemyController.EnemyStage;
 
 public class EnemyTests
 {
+    static BurnController Burning()
+    {
+        Level.Load();
+        var burn = Level.Enemy(20f).GetComponent<BurnController>();
+        (burn.burnDuration, burn.damagePerSecond) = (3f, 10f);
+        burn.SetOnFire();
+        return burn;
+    }
+
     [Fact]
     public void BurningDealsDamageEachSecondForItsDurationThenStops()
     {
-        Level.Load();
-        var enemy = Level.Enemy(20f);
-        var burn = enemy.GetComponent<BurnController>();
-        (burn.burnDuration, burn.damagePerSecond) = (3f, 10f);
-        burn.SetOnFire();
+        var burn = Burning();
+        var enemy = burn.GetComponent<EnemyVitals>();
         Engine.Frame(0.05f);
         Assert.True(burn.burnEffect.activeSelf);
         Assert.Equal(90f, enemy.currentHealth);
@@ -25,15 +31,11 @@ public class EnemyTests
     [Fact]
     public void SettingOnFireAgainRestartsTheBurnRatherThanStackingIt()
     {
-        Level.Load();
-        var enemy = Level.Enemy(20f);
-        var burn = enemy.GetComponent<BurnController>();
-        (burn.burnDuration, burn.damagePerSecond) = (3f, 10f);
-        burn.SetOnFire();
+        var burn = Burning();
         Level.Run(1.5f);
         burn.SetOnFire();
         Level.Run(5f);
-        Assert.Equal(50f, enemy.currentHealth);
+        Assert.Equal(50f, burn.GetComponent<EnemyVitals>().currentHealth);
     }
 
     [Fact]

@@ -109,6 +109,21 @@ public class WeaponTests
         Level.Press(KeyCode.Mouse0);
         Assert.Equal(new Vector3(0f, 0f, 5f), rolled.velocity);
         Assert.True(barrel != null);
+
+        barrel.SetActive(false);
+        var lamp = Level.Make("Lamp", 0f, 1f, 11f, "Destructable");
+        lamp.AddComponent<BoxCollider>();
+        var prop = lamp.AddComponent<PropDamage>();
+        (prop.damageThreshold, prop.fixedPrefab, prop.brokenPrefab) = (25f, Level.Make(), Level.Make());
+        var glass = lamp.AddComponent<WindowController>();
+        (glass.fixedPrefab, glass.brokenPrefab, glass.freezeTrigger, glass.windowAudio) = (Level.Make(), Level.Make(), Level.Make(), Level.Audio());
+        Level.Run(0.5f);
+        Level.Press(KeyCode.Mouse0);
+        Assert.True(prop.isBroken && !glass.isBroken);
+        Object.Destroy(prop);
+        Level.Run(0.5f);
+        Level.Press(KeyCode.Mouse0);
+        Assert.True(glass.isBroken);
     }
 
     [Fact]
@@ -173,15 +188,24 @@ public class WeaponTests
         Assert.False(enemy.GetComponent<EnemyController>().isStunned);
     }
 
-    [Fact]
-    public void FlamethrowerTicksFuelDamageAndFireUntilReleased()
+    // Aims the flamethrower at an enemy 12 ahead, whose own burn deals nothing, and holds fire.
+    static EnemyVitals Flaming(int fuel)
     {
-        var gun = Holding(KeyCode.Alpha4);
+        Holding(KeyCode.Alpha4);
         var enemy = Level.Enemy(12f);
         enemy.GetComponent<BurnController>().damagePerSecond = 0f;
+        InventoryManager.Instance.currentFlamethrowerAmmo = fuel;
         Aim();
         Input.Hold(KeyCode.Mouse0);
         Engine.Frame(0.05f);
+        return enemy;
+    }
+
+    [Fact]
+    public void FlamethrowerTicksFuelDamageAndFireUntilReleased()
+    {
+        var enemy = Flaming(10);
+        var gun = Object.FindObjectOfType<FirearmController>();
         Assert.True(gun.FirearmData.Flamethrower.fireEffect.activeSelf);
         Assert.Equal((9, 90f), (InventoryManager.Instance.currentFlamethrowerAmmo, enemy.currentHealth));
         Assert.True(enemy.GetComponent<BurnController>().isOnFire);
@@ -197,14 +221,9 @@ public class WeaponTests
     [Fact]
     public void FlamethrowerStopsWhenItRunsDry()
     {
-        var gun = Holding(KeyCode.Alpha4);
-        var enemy = Level.Enemy(12f);
-        enemy.GetComponent<BurnController>().damagePerSecond = 0f;
-        InventoryManager.Instance.currentFlamethrowerAmmo = 2;
-        Aim();
-        Input.Hold(KeyCode.Mouse0);
+        var enemy = Flaming(2);
         Level.Run(1f);
-        Assert.False(gun.FirearmData.Flamethrower.fireEffect.activeSelf);
+        Assert.False(Object.FindObjectOfType<FirearmController>().FirearmData.Flamethrower.fireEffect.activeSelf);
         Assert.Equal((0, 90f), (InventoryManager.Instance.currentFlamethrowerAmmo, enemy.currentHealth));
     }
 
