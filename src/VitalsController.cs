@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the player's vitals. Health starts each scene from the value SceneTransitionManager
-/// carries, and is written back every frame so a respawn builds on it.
+/// carries, and is written back every frame while the player lives, up to and including the frame
+/// its health falls to 0 or below, so a respawn builds on the health the player died with.
 /// </summary>
 public class VitalsController : MonoBehaviour
 {
@@ -15,6 +16,8 @@ public class VitalsController : MonoBehaviour
 
     [Header("Vital States")]
     public bool isInsane;
+
+    private bool isDead;
 
     private void Awake()
     {
@@ -31,7 +34,13 @@ public class VitalsController : MonoBehaviour
     {
         // Sanity at zero or below makes SanitySwapper show the insane versions of objects.
         isInsane = playerSanity <= 0;
-        SceneTransitionManager.Instance.currentHealth = playerHealth;
+        // Writing stops at death, so the body's later losses don't reach the carried value, and a
+        // respawn click whose script updates before this one isn't overwritten.
+        if (!isDead)
+        {
+            SceneTransitionManager.Instance.currentHealth = playerHealth;
+            isDead = playerHealth <= 0;
+        }
     }
 
     public void TakeDamage(float amount)

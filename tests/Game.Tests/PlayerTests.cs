@@ -122,6 +122,47 @@ public class PlayerTests
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
     }
 
+    // A UI button whose click runs in its own Update, as Unity's event system handles clicks.
+    class RespawnButton : MonoBehaviour
+    {
+        public System.Action onClick;
+
+        private void Update()
+        {
+            onClick?.Invoke();
+            onClick = null;
+        }
+    }
+
+    [Fact]
+    public void RespawnCarriesTheHealthThePlayerDiedWith()
+    {
+        // Made before the player, the button's click runs first in its frame.
+        Level.Load();
+        var button = Level.Make("Respawn Button").AddComponent<RespawnButton>();
+        DeathController death = Dying(Level.Player());
+        SceneManager.sceneLoaded += scene => Level.Player();
+        Engine.Frame(0.05f);
+        VitalsController.Instance.TakeDamage(120f);
+        Level.Run(3.6f);
+        button.onClick = death.ReloadScene;
+        Level.Run(0.1f);
+        Assert.Equal(80f, VitalsController.Instance.playerHealth);
+
+        // The body lies in the death pit, losing 100 each step, until the menu shows.
+        Level.Load();
+        death = Dying(Level.Player());
+        var pit = Level.Make("Pit").AddComponent<AdjustVitals>();
+        pit._Death.makeDieNormal = true;
+        Level.Zone(pit.gameObject);
+        SceneManager.sceneLoaded += scene => Level.Player();
+        Level.Run(3.7f);
+        Assert.True(death.deathUI.activeSelf);
+        death.ReloadScene();
+        Level.Run(0.1f);
+        Assert.Equal(100f, VitalsController.Instance.playerHealth);
+    }
+
     [Fact]
     public void BurningDeathShowsTheMenuAfterSixAndAHalfSeconds()
     {
