@@ -93,6 +93,8 @@ public class BreakController : MonoBehaviour
             // vertical part is then capped.
             Vector3 dir = Vector3.Slerp(baseDir, Random.onUnitSphere, 0.25f).normalized * impulseMag;
             dir.y = Mathf.Clamp(dir.y, -maxUpwardImpulse, maxUpwardImpulse);
+            // An impulse lands only at the next physics step, so the speed cap is put on it here.
+            dir = Vector3.ClampMagnitude(dir, maxInitialSpeed * piece.mass);
 
             piece.AddForce(dir, ForceMode.Impulse);
 
@@ -100,7 +102,7 @@ public class BreakController : MonoBehaviour
             Vector3 torque = Random.onUnitSphere * torqueImpulse;
             piece.AddTorque(torque, ForceMode.Impulse);
 
-            // Clamp speeds
+            // Clamp speeds the piece already had; the velocity doesn't hold the impulse yet
             if (piece.velocity.sqrMagnitude > maxInitialSpeed * maxInitialSpeed)
                 piece.velocity = piece.velocity.normalized * maxInitialSpeed;
 
@@ -113,7 +115,7 @@ public class BreakController : MonoBehaviour
 
         // The sound is spawned as its own object because this object is destroyed on the next
         // line.
-        Instantiate(audioPrefab);
+        Instantiate(audioPrefab, spawnPositionForAuio, Quaternion.identity);
         Destroy(gameObject);
     }
 }

@@ -15,6 +15,7 @@ public class BurnController : MonoBehaviour
 
     private EnemyVitals vitals;
     private Coroutine burnRoutine;
+    private float nextBurnTime;
 
     void Awake()
     {
@@ -38,7 +39,7 @@ public class BurnController : MonoBehaviour
     public void SetOnFire()
     {
         // Stopping the old coroutine before starting a new one restarts the timer, so burns never
-        // stack.
+        // stack; the new one keeps the old one's once-a-second ticks.
         if (isOnFire && burnRoutine != null)
         {
             StopCoroutine(burnRoutine);
@@ -51,10 +52,12 @@ public class BurnController : MonoBehaviour
     private IEnumerator BurnDamageOverTime()
     {
         // With burnDuration 5 this deals damage 5 times, once per second, and ends early when the
-        // enemy dies.
+        // enemy dies. A restart waits for the next tick, so setting it on fire again adds no hit.
+        if (Time.time < nextBurnTime) yield return new WaitForSeconds(nextBurnTime - Time.time);
         for (float elapsed = 0f; elapsed < burnDuration && vitals != null && !vitals.isDead; elapsed++)
         {
             vitals.TakeDamage(damagePerSecond, false, Weapon.Flamethrower);
+            nextBurnTime = Time.time + 1f;
 
             yield return new WaitForSeconds(1f);
         }

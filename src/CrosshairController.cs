@@ -59,6 +59,11 @@ public class CrosshairController : MonoBehaviour
             interactCrosshair.SetActive(false);
             }
         }
+        else
+        {
+            // Nothing in the way, such as the open sky, is nothing to interact with.
+            interactCrosshair.SetActive(false);
+        }
 
         // Exactly one of the normal and aim crosshairs is shown, depending on whether the player
         // is aiming.

@@ -64,12 +64,13 @@ public class DeathController : MonoBehaviour
     }
     private void MonitorVitals()
     {
-        // This stays true on every later frame, so KillPlayer runs repeatedly after death.
-        // soundPlayed keeps each death clip to a single play.
+        // Death runs once: the controller then turns itself off, and the coroutines it started
+        // run on, so no death sequence is started again on a later frame.
         if (VitalsController.Instance.playerHealth <= 0)
         {
             DisableScripts();
             KillPlayer();
+            enabled = false;
         }
     }
     #endregion

@@ -88,7 +88,8 @@ public class EnemyController : MonoBehaviour
 
         if (startPoint == null)
         {
-            startPoint = this.transform; // set startpoint position at the NPC
+            startPoint = new GameObject($"{name} Start Point").transform;
+            startPoint.position = transform.position; // set startpoint position at the NPC
         }
 
         // Changes sounds for each stage accordingly
@@ -164,8 +165,8 @@ public class EnemyController : MonoBehaviour
 
         SetAnimatorBools(idle: true);
 
-        // Go back to home position
-        MoveTo(startPoint.position);
+        // Go back to home position, except while a stage 2 enemy stares at the player
+        if (!isStage2Waiting) MoveTo(startPoint.position);
 
         // Initiate pursuit state based on distance
         if (distance <= aggroRange)
@@ -323,6 +324,9 @@ public class EnemyController : MonoBehaviour
             {
                 currentState = EnemyState.Idle;
                 if (agent != null) agent.isStopped = false;
+                // As in HandlePursuit, losing the player resets the scream and the raised aggro.
+                hasScreamed = false;
+                aggroRange = originalAggroRange;
             }
         }
     }

@@ -192,8 +192,8 @@ public class EnemyDeathController : MonoBehaviour
 
         // Reset vitals
         vitals.ResetVitals();
-        // headlessBlood and enemyHead are used here without null checks, unlike in Awake.
-        headlessBlood.SetActive(false);
+        // headlessBlood is optional, as in Awake; enemyHead is used without a null check.
+        if (headlessBlood != null) headlessBlood.SetActive(false);
         enemyHead.transform.localScale = Vector3.one;
         // Restore controller
         if (controller != null)
@@ -219,7 +219,7 @@ public class EnemyDeathController : MonoBehaviour
         // The head is scaled down instead of disabled so it can be restored by resetting the scale
         // on respawn.
         enemyHead.transform.localScale = Vector3.one * 0.01f;
-        headlessBlood.SetActive(true);
+        if (headlessBlood != null) headlessBlood.SetActive(true);
 
         Vector3 neckPosValue = neckPos.position;
 
@@ -252,12 +252,16 @@ public class EnemyDeathController : MonoBehaviour
             Vector3 impulse = impulseDir * assumedHeadImpactMagnitude;
 
             impulse.y = Mathf.Clamp(impulse.y, -maxUpwardImpulse, +maxUpwardImpulse);
+            // An impulse lands only at the next physics step, so it is capped here to launch the
+            // chunk at no more than maxInitialSpeed (4 m/s).
+            impulse = Vector3.ClampMagnitude(impulse, maxInitialSpeed * chunk.mass);
             chunk.AddForce(impulse, ForceMode.Impulse);
 
             Vector3 torque = Random.onUnitSphere * torqueImpulse;
             chunk.AddTorque(torque, ForceMode.Impulse);
 
-            // The clamp right after the impulse caps launch speed at 4 m/s whatever the impulse.
+            // The velocity read here doesn't hold the impulse yet; this caps only what the chunk
+            // already had.
             if (chunk.velocity.sqrMagnitude > maxInitialSpeed * maxInitialSpeed)
                 chunk.velocity = chunk.velocity.normalized * maxInitialSpeed;
 

@@ -128,8 +128,8 @@ public class FirearmController : MonoBehaviour
         DetermineFirearmType();
         SetFirearmData();
 
-        // Nothing fires or shoves while reloading. A fire-key release during a reload is not
-        // handled here.
+        // Nothing fires or shoves while reloading, but a fire-key release still stops the
+        // flamethrower.
         if (!playerController.playerBools.isReloading)
         {
             // Guns need aiming plus the press frame of the fire key. Holding the key does not
@@ -219,6 +219,10 @@ public class FirearmController : MonoBehaviour
             {
                 Push();
             }
+        }
+        else if (Input.GetKeyUp(controlsManager.fireKey))
+        {
+            StopFlamethrower();
         }
     }
 
@@ -513,9 +517,10 @@ public class FirearmController : MonoBehaviour
             var enemy = hit.collider.GetComponentInParent<EnemyVitals>();
             if (enemy != null)
             {
-                // Uses the per-frame weaponDamage and never counts as a headshot. No tag check is
-                // made: anything with EnemyVitals in its parents takes damage.
-                enemy.TakeDamage(weaponDamage, false, Weapon.Flamethrower);
+                // Uses the flamethrower's own damage, even after a swap while the key is held, and
+                // never counts as a headshot. No tag check is made: anything with EnemyVitals in
+                // its parents takes damage.
+                enemy.TakeDamage(FirearmData.Flamethrower.flamethrowerDamage, false, Weapon.Flamethrower);
                 
                 var burn = hit.collider.GetComponentInParent<BurnController>();
                 if (burn != null)

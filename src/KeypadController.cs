@@ -60,8 +60,10 @@ public class KeypadController : MonoBehaviour
             thePlayer.SetActive(false);
             PauseGame();
         }
-        else
+        else if (keypadPopUp.activeSelf)
         {
+            // Only a panel that is showing closes, so a closed one leaves the player to any other
+            // view that holds it.
             // Closing the panel does not restore timeScale or the cursor; that needs ResumeGame.
             keypadPopUp.SetActive(false);
             thePlayer.SetActive(true);

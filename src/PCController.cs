@@ -54,8 +54,10 @@ public class PCController : MonoBehaviour
             thePlayer.SetActive(false);
             PauseGame();
         }
-        else
+        else if (pcPopUp.activeSelf)
         {
+            // Only a screen that is showing closes, so a closed one leaves the player to any other
+            // view that holds it.
             // Closing does not restore timeScale or the cursor; that needs ResumeGame.
             pcPopUp.SetActive(false);
             thePlayer.SetActive(true);

@@ -79,7 +79,8 @@ public class SafeController : MonoBehaviour
             if (codeAccepted == false)
                 rightAudio.Play();
             codeAccepted = true;
-            // A match closes the safe view at once.
+            // A match closes the safe view at once and resumes the game that the open view paused.
+            if (isViewingSafe) ResumeGame();
             isViewingSafe = false;
         }
 
@@ -111,8 +112,10 @@ public class SafeController : MonoBehaviour
             thePlayer.SetActive(false);
             PauseGame();
         }
-        else
+        else if (safePopUp.activeSelf)
         {
+            // Only a view that is showing closes, so a closed one leaves the player to any other
+            // view that holds it.
             // Closing does not restore timeScale or the cursor; that needs ResumeGame.
             safePopUp.SetActive(false);
             thePlayer.SetActive(true);

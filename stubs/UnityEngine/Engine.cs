@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's side of the engine. Frame runs one frame: time, Start, trigger messages, Update,
-    /// coroutines, then destroys and scene loads.
+    /// coroutines, the impulses added, then destroys and scene loads.
     /// </summary>
     public static class Engine
     {
@@ -38,6 +38,7 @@ namespace UnityEngine
             Physics.SendTriggers();
             Each(false);
             RunCoroutines();
+            Physics.Step();
             inFrame = false;
             foreach (var d in doomed.ToArray())
                 if (now >= d.due - 1e-6)

@@ -72,6 +72,7 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         float maxSpin = 7f;
+        Vector3 impulse;
 
         public float maxAngularVelocity
         {
@@ -83,10 +84,19 @@ namespace UnityEngine
             }
         }
 
-        // A kinematic body ignores forces, as in Unity.
+        // A kinematic body ignores forces, as in Unity, and an impulse lands only at the next
+        // physics step, so velocity doesn't show it until then.
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (!isKinematic) velocity += force / mass;
+            if (isKinematic) return;
+            impulse += force / mass;
+            Physics.pushed.Add(this);
+        }
+
+        internal void Step()
+        {
+            velocity += impulse;
+            impulse = Vector3.zero;
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
@@ -124,6 +134,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        internal static readonly HashSet<Rigidbody> pushed = new HashSet<Rigidbody>();
 
         static List<Collider> Colliders()
         {
@@ -209,6 +220,17 @@ namespace UnityEngine
             return (pa - pb).magnitude <= a.Radius + b.Radius + 1e-4f;
         }
 
-        internal static void Clear() => touching.Clear();
+        // The physics step after a frame: the impulses added during it land.
+        internal static void Step()
+        {
+            foreach (var body in pushed) body.Step();
+            pushed.Clear();
+        }
+
+        internal static void Clear()
+        {
+            touching.Clear();
+            pushed.Clear();
+        }
     }
 }

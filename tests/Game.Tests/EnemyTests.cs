@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Stage = EnemyController.EnemyStage;
@@ -104,6 +105,22 @@ public class EnemyTests
     }
 
     [Fact]
+    public void StageTwoThatLostThePlayerMidAttackStaresAgainOnItsReturn()
+    {
+        Level.Load();
+        var player = Level.Player();
+        var enemy = Level.Enemy(5f, Stage.Stage2);
+        var controller = enemy.GetComponent<EnemyController>();
+        Level.Run(10f);
+        player.transform.position = new Vector3(0f, 0f, -30f);
+        Level.Run(3f);
+        Assert.Equal(6f, controller.aggroRange);
+        player.transform.position = Vector3.zero;
+        Level.Run(8f);
+        Assert.Equal(2, controller.vocalAudioSource.played.Count(clip => clip.name == "Scream"));
+    }
+
+    [Fact]
     public void StunHoldsTheEnemyTwoSecondsThenItChases()
     {
         Level.Load();
@@ -168,12 +185,15 @@ public class EnemyTests
         Level.Load();
         var enemy = Level.Enemy(20f);
         var ragdoll = enemy.GetComponent<EnemyDeathController>();
+        // A neck level with the root throws the pieces sideways, past the speed cap.
+        ragdoll.neckPos = Level.Make("Neck", 0f, 0f, 21f).transform;
         Engine.Frame(0.05f);
         enemy.TakeDamage(200f, true, Weapon.M1911);
         Engine.Frame(0.05f);
         Assert.Equal(0.01f, ragdoll.enemyHead.transform.localScale.x);
         Assert.True(ragdoll.headlessBlood.activeSelf);
         Assert.True(Level.Spawned("Gore"));
+        Assert.InRange(Engine.Objects.First(go => go.name == "Gore(Clone)").GetComponent<Rigidbody>().velocity.magnitude, 3.99f, 4.01f);
     }
 
     [Fact]
@@ -195,6 +215,18 @@ public class EnemyTests
         Assert.Equal(1f, ragdoll.enemyHead.transform.localScale.x);
         Assert.False(ragdoll.headlessBlood.activeSelf);
         Assert.True(enemy.GetComponent<EnemyController>().enabled && ragdoll.chestRigidbody.isKinematic);
+    }
+
+    [Fact]
+    public void AnEnemyWithNoBloodObjectStillLosesItsHeadAndComesBack()
+    {
+        Level.Load("SampleScene");
+        var enemy = Level.Enemy(20f);
+        enemy.GetComponent<EnemyDeathController>().headlessBlood = null;
+        Engine.Frame(0.05f);
+        enemy.TakeDamage(200f, true, Weapon.M1911);
+        Level.Run(5.2f);
+        Assert.True(!enemy.isDead && enemy.GetComponent<EnemyController>().enabled);
     }
 
     [Fact]

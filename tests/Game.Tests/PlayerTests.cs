@@ -79,6 +79,8 @@ public class PlayerTests
         Assert.True(enemy.GetComponent<BurnController>().isOnFire);
         Assert.Contains("What was this trigger supposed to do again?", log);
         Assert.Equal(100f, VitalsController.Instance.playerHealth);
+        Level.Run(1f);
+        Assert.Equal(30f, enemy.currentHealth);
     }
 
     // The player's death wiring, as the player prefab holds it.
@@ -175,6 +177,9 @@ public class PlayerTests
         Assert.True(death.GoreSettings.burnEffect.activeSelf && death.playerAnimator.GetBool("isBurning"));
         Level.Run(5.3f);
         Assert.False(death.deathUI.activeSelf);
+        // A short frame, in which no earlier burn can end, shows whether a new one was started.
+        Engine.Frame(0.01f);
+        Assert.False(death.playerAnimator.GetBool("isBurning"));
         Level.Run(0.3f);
         Assert.True(death.deathUI.activeSelf);
         Assert.Equal(new[] { "Burn" }, death.audioSource.played.ConvertAll(c => c.name));

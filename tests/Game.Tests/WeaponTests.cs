@@ -38,6 +38,11 @@ public class WeaponTests
         Assert.False(crosshair.interactCrosshair.activeSelf);
         Aim();
         Assert.True(crosshair.aimCrosshair.activeSelf && !crosshair.normalCrosshair.activeSelf);
+        item.tag = "Item";
+        Engine.Frame(0.05f);
+        item.SetActive(false);
+        Engine.Frame(0.05f);
+        Assert.False(crosshair.interactCrosshair.activeSelf);
     }
 
     [Fact]

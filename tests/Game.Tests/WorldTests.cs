@@ -307,14 +307,15 @@ public class WorldTests
     public void ComputerKeepsItsOverlayUntilTheRightPasswordAndOpensWindows()
     {
         Level.Load();
-        Level.Make("Player Manager", tag: "PlayerManager");
+        var player = Level.Make("Player Manager", tag: "PlayerManager");
         var pc = Level.Make("PC").AddComponent<PCController>();
+        (Level.Make("Keypad").AddComponent<KeypadController>().keypadPopUp = Level.Make()).SetActive(false);
         (pc.codeInputField, pc.correctCode, pc.pcPopUp, pc.passwordOverlay) = (Level.Make().AddComponent<TMP_InputField>(), "hunter2", Level.Make(), Level.Make());
         (pc.clickAudio, pc.rightAudio, pc.wrongAudio) = (Sound("Click"), Sound("Right"), Sound("Wrong"));
         var windows = new[] { pc.passwordManagerWindow = Level.Make(), pc.fileManagerWindow = Level.Make(), pc.photoAWindow = Level.Make(), pc.noteAWindow = Level.Make() };
         pc.isViewingPC = true;
         Engine.Frame(0.05f);
-        Assert.True(pc.pcPopUp.activeSelf && pc.passwordOverlay.activeSelf && Time.timeScale == 0f);
+        Assert.True(pc.pcPopUp.activeSelf && pc.passwordOverlay.activeSelf && Time.timeScale == 0f && !player.activeSelf);
         pc.codeInputField.text = "hunter2";
         pc.pressSend();
         Engine.Frame(0.05f);
@@ -376,7 +377,7 @@ public class WorldTests
         Level.Run(0.2f);
         Assert.Equal("9", safe.fourthNumberVisual.text);
         Assert.True(safe.codeAccepted && !safe.closedDoor.activeSelf && safe.openedDoor.activeSelf && safe.safeContents.activeSelf);
-        Assert.False(safe.safePopUp.activeSelf);
+        Assert.True(!safe.safePopUp.activeSelf && Time.timeScale == 1f && Cursor.lockState == CursorLockMode.Locked);
         Assert.Single(safe.rightAudio.played);
     }
 
