@@ -6,33 +6,33 @@ using UnityEngine;
 /// </summary>
 public class AdjustVitals : MonoBehaviour
 {
-    public plaHel _Health;
+    public HealthFlags _Health;
     [System.Serializable]
-    public class plaHel
+    public class HealthFlags
     {
         public bool makeHeal;
         public bool makeDamage;
     }
 
-    public plaSan _Sanity;
+    public SanityFlags _Sanity;
     [System.Serializable]
-    public class plaSan
+    public class SanityFlags
     {
         public bool makeSane;
         public bool makeInsane;
     }
 
-    public plaTemp _Tempurature;
+    public TemperatureFlags _Tempurature;
     [System.Serializable]
-    public class plaTemp
+    public class TemperatureFlags
     {
         public bool makeWarm;
         public bool makeCold;
     }
 
-    public plaDie _Death;
+    public DeathFlags _Death;
     [System.Serializable]
-    public class plaDie
+    public class DeathFlags
     {
         public bool makeDieNormal;
         public bool makeDieHeadless;

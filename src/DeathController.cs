@@ -16,17 +16,17 @@ public class DeathController : MonoBehaviour
     [SerializeField] public string respawnScene;
     [SerializeField] public List<MonoBehaviour> playerScripts;
     private bool soundPlayed;
-    [SerializeField] public deth DeathTypes;
+    [SerializeField] public DeathTypeFlags DeathTypes;
     [System.Serializable]
-    public class deth
+    public class DeathTypeFlags
     {
         public bool normalDeath;
         public bool decapitate;
         public bool burn;
     }
-    [SerializeField] public gore GoreSettings;
+    [SerializeField] public GoreObjects GoreSettings;
     [System.Serializable]
-    public class gore
+    public class GoreObjects
     {
         public GameObject playerHead;
         public GameObject headlessBlood;
@@ -35,9 +35,9 @@ public class DeathController : MonoBehaviour
     }
     [Header("| --- Audio Settings --- |")]
     [SerializeField] public AudioSource audioSource;
-    [SerializeField] public aud GoreAudio;
+    [SerializeField] public GoreClips GoreAudio;
     [System.Serializable]
-    public class aud
+    public class GoreClips
     {
         public AudioClip dieAudio;
         public AudioClip decapitateAudio;

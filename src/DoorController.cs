@@ -8,10 +8,10 @@ public class DoorController : MonoBehaviour
     [Header("| Door Controller |")]
     public Rigidbody doorRigidbody;
     public BoxCollider audioTrigger;
-    public dorst doorStates;
+    public DoorStateFlags doorStates;
 
     [System.Serializable]
-    public class dorst
+    public class DoorStateFlags
     {
         public bool isLocked;
         public bool isUnlocked;
@@ -23,10 +23,10 @@ public class DoorController : MonoBehaviour
 
     [Header("| Audio Controller |")]
     public AudioSource doorAudioSource;
-    public doraud doorAudio;
+    public DoorClips doorAudio;
 
     [System.Serializable]
-    public class doraud
+    public class DoorClips
     {
         public AudioClip doorOpen;
         public AudioClip doorClose;

@@ -9,14 +9,14 @@ public class EquipManager : MonoBehaviour
     public Equipped currentlyEquipped;
     public static EquipManager Instance;
     [System.Serializable]
-    public class eqpOwn
+    public class OwnedWeaponFlags
     {
         public bool ownsPistol;
         public bool ownsRevolver;
         public bool ownsShotgun;
         public bool ownsFlamethrower;
     }
-    public eqpOwn ownedWeapons;
+    public OwnedWeaponFlags ownedWeapons;
     [Header("Sound Settings")]
     public AudioSource audioSource;
     public AudioClip equipAudio;

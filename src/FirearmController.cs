@@ -18,11 +18,11 @@ public class FirearmController : MonoBehaviour
     public LayerMask raycastLayers;
     public Transform playerTransform;
     [System.Serializable]
-    public class freDat
+    public class FirearmSettings
     {
         #region
         [System.Serializable]
-        public class gunA
+        public class M1911Settings
         {
             //M1911
             [Header("Gun Settings")]
@@ -39,7 +39,7 @@ public class FirearmController : MonoBehaviour
             public GameObject m1911Reload;
         }
         [System.Serializable]
-        public class gunB
+        public class SnubNoseSettings
         {
             //Snub Nose
             [Header("Gun Settings")]
@@ -56,7 +56,7 @@ public class FirearmController : MonoBehaviour
             public GameObject snubNoseReload;
         }
         [System.Serializable]
-        public class gunC
+        public class Mossberg88Settings
         {
             //Mossberg 88
             [Header("Gun Settings")]
@@ -73,7 +73,7 @@ public class FirearmController : MonoBehaviour
             public GameObject mossberg88Reload;
         }
         [System.Serializable]
-        public class gunD
+        public class FlamethrowerSettings
         {
             //Flamethrower
             [Header("Gun Settings")]
@@ -93,14 +93,14 @@ public class FirearmController : MonoBehaviour
             public GameObject flamethrowerReload;
         }
         #endregion
-        public gunA M1911;
-        public gunB SnubNose;
-        public gunC Mossberg88;
-        public gunD Flamethrower;
+        public M1911Settings M1911;
+        public SnubNoseSettings SnubNose;
+        public Mossberg88Settings Mossberg88;
+        public FlamethrowerSettings Flamethrower;
         [Header("Modular Audio Prefabs")]
         public GameObject emptyGun;
     }
-    [SerializeField] public freDat FirearmData;
+    [SerializeField] public FirearmSettings FirearmData;
     [SerializeField] public GameObject bloodImpactEffect;
     private Weapon currentWeapon;
     [Header("Script References")]

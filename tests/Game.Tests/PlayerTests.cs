@@ -89,7 +89,7 @@ public class PlayerTests
         var death = player.AddComponent<DeathController>();
         (death.deathUI, death.respawnScene, death.audioSource) = (Level.Make("Death Menu"), "Level_1", Level.Audio());
         death.deathUI.SetActive(false);
-        death.GoreAudio = new DeathController.aud { dieAudio = Level.Clip("Die"), decapitateAudio = Level.Clip("Neck"), burnAudio = Level.Clip("Burn") };
+        death.GoreAudio = new DeathController.GoreClips { dieAudio = Level.Clip("Die"), decapitateAudio = Level.Clip("Neck"), burnAudio = Level.Clip("Burn") };
         (death.GoreSettings.playerHead, death.GoreSettings.headlessBlood, death.GoreSettings.burnEffect) = (Level.Make("Head"), Level.Make("Blood"), Level.Make("Fire"));
         death.playerAnimator = player.AddComponent<Animator>();
         death.playerAnimator.layerNames.AddRange(new[] { "Torso Layer", "Injured Torso Layer" });
