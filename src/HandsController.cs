@@ -7,7 +7,7 @@ using UnityEngine;
 public class HandsController : MonoBehaviour
 {
     [System.Serializable]
-    public class hndBol
+    public class HandFlags
     {
         public bool hasNothing = true;
         public bool hasM1911;
@@ -17,7 +17,7 @@ public class HandsController : MonoBehaviour
         [Space(3)]
         public bool isAiming;
     }
-    public hndBol handBools;
+    public HandFlags handBools;
 
     void Update()
     {

@@ -8,7 +8,7 @@ public class NoteManager : MonoBehaviour
     public static NoteManager Instance;
 
     [System.Serializable]
-    public class notCol
+    public class NoteFlags
     {
         public bool hasTestNote;
         public bool hasHowToPlay;
@@ -22,7 +22,7 @@ public class NoteManager : MonoBehaviour
         public bool hasDerangedNote;
         public bool hasClearanceNote;
     }
-    public notCol notes;
+    public NoteFlags notes;
 
     private void Awake()
     {

@@ -6,9 +6,9 @@ using UnityEngine;
 public class PlayerController : MonoBehaviour
 {
     [System.Serializable]
-    public class plaBol
+    public class PlayerFlags
     {
         public bool isReloading;
     }
-    public plaBol playerBools;
+    public PlayerFlags playerBools;
 }
