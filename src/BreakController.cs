@@ -32,11 +32,11 @@ public class BreakController : MonoBehaviour
     [SerializeField] private float extraDrag = 0.2f;
     [SerializeField] private float extraAngularDrag = 0.2f;
 
-    private Vector3 spawnPositionForAuio;
+    private Vector3 spawnPositionForAudio;
 
     private void Start()
     {
-        spawnPositionForAuio = gameObject.transform.position;
+        spawnPositionForAudio = gameObject.transform.position;
     }
 
     /// <summary>
@@ -115,7 +115,7 @@ public class BreakController : MonoBehaviour
 
         // The sound is spawned as its own object because this object is destroyed on the next
         // line.
-        Instantiate(audioPrefab, spawnPositionForAuio, Quaternion.identity);
+        Instantiate(audioPrefab, spawnPositionForAudio, Quaternion.identity);
         Destroy(gameObject);
     }
 }

@@ -76,9 +76,9 @@ public class EnemyDeathController : MonoBehaviour
         }
 
         // Make all ragdoll rigidbodies kinematic
-        foreach (Rigidbody col in ragdollRigidbodies)
+        foreach (Rigidbody rb in ragdollRigidbodies)
         {
-            col.isKinematic = true;
+            rb.isKinematic = true;
         }
 
         // Disable blood initially
@@ -223,7 +223,7 @@ public class EnemyDeathController : MonoBehaviour
 
         Vector3 neckPosValue = neckPos.position;
 
-        Vector3 randomDir = (transform.position - neckPosValue).normalized;
+        Vector3 neckToBodyDir = (transform.position - neckPosValue).normalized;
 
         for (int i = 0; i < piecePrefabs.Count; i++)
         {
@@ -248,7 +248,7 @@ public class EnemyDeathController : MonoBehaviour
 
             // Points mostly from the neck toward the body root, blended 25% toward a random
             // direction.
-            Vector3 impulseDir = Vector3.Slerp(randomDir, Random.onUnitSphere, 0.25f).normalized;
+            Vector3 impulseDir = Vector3.Slerp(neckToBodyDir, Random.onUnitSphere, 0.25f).normalized;
             Vector3 impulse = impulseDir * assumedHeadImpactMagnitude;
 
             impulse.y = Mathf.Clamp(impulse.y, -maxUpwardImpulse, +maxUpwardImpulse);

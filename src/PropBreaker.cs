@@ -10,11 +10,11 @@ public class PropBreaker : MonoBehaviour
         // If this touches a "Destructable" prop, break it
         if (other.CompareTag("Destructable"))
         {
-            BreakController caller = other.GetComponent<BreakController>();
+            BreakController breakController = other.GetComponent<BreakController>();
 
-            if (caller != null)
+            if (breakController != null)
             {
-                caller.Break(100f);
+                breakController.Break(100f);
             }
         }
     }
